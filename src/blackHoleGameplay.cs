@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Counts what the black hole eats in a level. Reaching the goal during play ends the round:
+/// timer then shows the level-complete image.
+/// </summary>
+public class blackHoleGameplay : MonoBehaviour
+{
+		private void Start ()
+		{
+				blackHoleGameplay.eaten = 0;
+		}
+
+		private void Update ()
+		{
+				if (main.startPlay && !timer.over && blackHoleGameplay.eaten >= this.goal) {
+						timer.over = true;
+						main.startPlay = false;
+				}
+		}
+
+		public int goal;
+
+		public static int eaten;
+}
