@@ -210,14 +210,14 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Lifts the object 0.6 per stay call and destroys it 0.45 s later. Each call also asks for
+    /// Sinks the object 0.6 per stay call and destroys it 0.45 s later. Each call also asks for
     /// growth.
     /// </summary>
     private void MoveDown(Transform trans,float target)
     {
         Vector3 pos = trans.position;
         print(pos.y);
-        pos.y +=  0.6f;
+        pos.y -=  0.6f;
         trans.position=pos;
         Destroy(trans.gameObject, 0.45f);
         ScaleUp();

@@ -11,9 +11,10 @@ public class blackHoleGameplay : MonoBehaviour
 				blackHoleGameplay.eaten = 0;
 		}
 
+		// During play: started, and neither out of time nor already over.
 		private void Update ()
 		{
-				if (main.startPlay && !timer.over && blackHoleGameplay.eaten >= this.goal) {
+				if (main.startPlay && timer.time > 0f && !timer.over && blackHoleGameplay.eaten >= this.goal) {
 						timer.over = true;
 						main.startPlay = false;
 				}

@@ -18,7 +18,7 @@ public class timer : MonoBehaviour
 		// Update is called once per frame
 		private void Update ()
 		{
-				if (main.startPlay) {
+				if (main.startPlay && !timer.over) {
 						// While the game is paused, both the countdown and the game-over handling
 						// are frozen.
 						if (timer.time > 0f && !main.isPaused) {

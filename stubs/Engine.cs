@@ -70,8 +70,15 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static List<MonoBehaviour> Behaviours() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        static List<MonoBehaviour> Behaviours()
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (var o in objects)
+                if (o.activeInHierarchy)
+                    foreach (var c in o.components)
+                        if (c is MonoBehaviour b) list.Add(b);
+            return list;
+        }
 
         static bool Live(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy;
 
@@ -127,21 +134,28 @@ namespace UnityEngine
             return copy;
         }
 
-        internal static IEnumerable<Collider> Colliders() =>
-            objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Collider>()).Where(c => c != null);
+        internal static List<Collider> Colliders()
+        {
+            var list = new List<Collider>();
+            foreach (var o in objects)
+                if (o.activeInHierarchy && o.GetComponent<Collider>() is Collider c) list.Add(c);
+            return list;
+        }
 
         /// <summary>Agents move, then touching spheres get their trigger or collision messages.</summary>
         static void Physics()
         {
             foreach (var agent in objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<NavMeshAgent>()))
                 if (agent != null && agent.enabled) agent.Move(Time.deltaTime);
-            var colliders = Colliders().ToList();
+            var colliders = Colliders();
+            var centres = colliders.Select(c => c.transform.position).ToList();
+            var radii = colliders.Select(c => c.worldRadius).ToList();
             var touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (Vector3.Distance(a.transform.position, b.transform.position) >= a.worldRadius + b.worldRadius) continue;
+                    if (Vector3.Distance(centres[i], centres[j]) >= radii[i] + radii[j]) continue;
                     touching.Add((a, b));
                     bool entered = !contacts.Contains((a, b));
                     if (a.isTrigger || b.isTrigger)
