@@ -15,7 +15,7 @@ namespace UnityEngine
 
         /// <summary>The host's builder: lays out the named scene.</summary>
         public static Action<string> build;
-        public static string scene;
+        internal static string scene;
         internal static string pending;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(MonoBehaviour owner, IEnumerator routine, double at)> routines = new List<(MonoBehaviour, IEnumerator, double)>();
