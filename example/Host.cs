@@ -17,6 +17,9 @@ public static class Host
     /// <summary>The Level scene's playerSize.easy, from the argument "easy".</summary>
     public static bool easy;
 
+    /// <summary>An asset: it outlives scene loads, as the player's colour does in Unity.</summary>
+    static readonly Material playerMaterial = new Material();
+
     public static void Main(string[] args)
     {
         easy = args.Contains("easy");
@@ -178,7 +181,7 @@ public static class Host
         gm.homeButton = Make("HomeButton", results, tag: "Panel", active: false, rect: true);
         gm.replayButton = Make("ReplayButton", results, tag: "Panel", active: false, rect: true);
         gm.pausePanel = Panel("PausePanel", canvas, false);
-        gm.playerMaterial = new Material();
+        gm.playerMaterial = playerMaterial;
         gm.scoreList = new int[8];
         gm.namesList = new string[8];
 
