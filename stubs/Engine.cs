@@ -70,15 +70,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static List<MonoBehaviour> Behaviours()
-        {
-            var list = new List<MonoBehaviour>();
-            foreach (var o in objects)
-                if (o.activeInHierarchy)
-                    foreach (var c in o.components)
-                        if (c is MonoBehaviour b) list.Add(b);
-            return list;
-        }
+        static MonoBehaviour[] Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
 
         static bool Live(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy;
 
@@ -134,25 +126,17 @@ namespace UnityEngine
             return copy;
         }
 
-        internal static List<Collider> Colliders()
-        {
-            var list = new List<Collider>();
-            foreach (var o in objects)
-                if (o.activeInHierarchy && o.GetComponent<Collider>() is Collider c) list.Add(c);
-            return list;
-        }
-
         /// <summary>Agents move, then touching spheres get their trigger or collision messages.</summary>
         static void Physics()
         {
-            foreach (var agent in objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<NavMeshAgent>()))
-                if (agent != null && agent.enabled) agent.Move(Time.deltaTime);
-            var colliders = Colliders();
+            foreach (var agent in Object.FindObjectsOfType<NavMeshAgent>())
+                if (agent.enabled) agent.Move(Time.deltaTime);
+            var colliders = Object.FindObjectsOfType<Collider>();
             var centres = colliders.Select(c => c.transform.position).ToList();
             var radii = colliders.Select(c => c.worldRadius).ToList();
             var touching = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count; j++)
+            for (int i = 0; i < colliders.Length; i++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (Vector3.Distance(centres[i], centres[j]) >= radii[i] + radii[j]) continue;

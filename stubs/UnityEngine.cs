@@ -204,7 +204,16 @@ namespace UnityEngine
             return copy as T;
         }
 
-        public static T[] FindObjectsOfType<T>() => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
+        /// <summary>Every component of type T on an active object; the frame loop's hot path too.</summary>
+        public static T[] FindObjectsOfType<T>()
+        {
+            var found = new List<T>();
+            foreach (var o in Engine.objects)
+                if (o.activeInHierarchy)
+                    foreach (var c in o.components)
+                        if (c is T t) found.Add(t);
+            return found.ToArray();
+        }
     }
 
     public class GameObject : Object
@@ -399,7 +408,7 @@ namespace UnityEngine
         {
             hit = default;
             var d = direction / direction.magnitude;
-            foreach (var c in Engine.Colliders())
+            foreach (var c in Object.FindObjectsOfType<Collider>())
             {
                 var oc = origin - c.transform.position;
                 float r = c.worldRadius, b = Vector3.Dot(oc, d), q = Vector3.Dot(oc, oc) - r * r;
