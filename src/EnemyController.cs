@@ -165,6 +165,13 @@ public class EnemyController : MonoBehaviour
                         Hit(hit);
                     }
                 }
+                else if (hit.collider.CompareTag(extraLarge))
+                {
+                    if (canEatExtraLarge)
+                    {
+                        Hit(hit);
+                    }
+                }
             }
     }
 
@@ -253,7 +260,7 @@ public class EnemyController : MonoBehaviour
             canEatMedium = true;
         }
         var main = m_System.main;
-        main.startSizeMultiplier = 10;
+        if (canEatMedium) main.startSizeMultiplier = 10;
 
 
 
@@ -262,13 +269,13 @@ public class EnemyController : MonoBehaviour
             canEatLarge = true;
         }
         main = m_System.main;
-        main.startSizeMultiplier = 15;
+        if (canEatLarge) main.startSizeMultiplier = 15;
         if (score > 70)
         {
             canEatExtraLarge = true;
         }
         main = m_System.main;
-        main.startSizeMultiplier = 20;
+        if (canEatExtraLarge) main.startSizeMultiplier = 20;
 
         // Every score change re-sorts the leaderboard.
         GameManager.instance.ScoreAdded();

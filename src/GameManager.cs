@@ -252,8 +252,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds both arrays from live scores, then selection-sorts by score from high to low,
-    /// swapping names in step with scores. Both arrays need 8 slots.
+    /// Rebuilds both arrays from live scores, then selection-sorts by score from high to low, rivals
+    /// already out last, swapping names in step with scores. Both arrays need 8 slots.
     /// </summary>
     void Sort()
     {
@@ -279,7 +279,9 @@ public class GameManager : MonoBehaviour
             int maxIndex = i;
             for (int j = i + 1; j < scoreList.Length; j++)
             {
-                if (scoreList[j] > scoreList[maxIndex])
+                bool jOut = IsOut(namesList[j]);
+                bool maxOut = IsOut(namesList[maxIndex]);
+                if (jOut == maxOut ? scoreList[j] > scoreList[maxIndex] : maxOut)
                 {
                     maxIndex = j;
                 }
@@ -339,6 +341,22 @@ public class GameManager : MonoBehaviour
 
         SetCrown();
 
+    }
+
+    /// <summary>
+    /// A rival knocked out in an earlier round keeps its score on the board but ranks below every
+    /// hole still playing, so last place always falls to one of those.
+    /// </summary>
+    bool IsOut(string name)
+    {
+        foreach (EnemyController enemy in new[] { enemy1, enemy2, enemy3, enemy4, enemy5, enemy6, enemy7 })
+        {
+            if (enemy.nameText.text == name)
+            {
+                return !enemy.gameObject.activeSelf;
+            }
+        }
+        return false;
     }
 
     void SetCrown()

@@ -144,7 +144,6 @@ public class PlayerController : MonoBehaviour
         if (col.name[0] == h)
         {
             Destroy(col.gameObject);
-            score++;
             ScaleUp();
         }
 
@@ -250,19 +249,19 @@ public class PlayerController : MonoBehaviour
             canEatMedium = true;
         }
         var main = m_System.main;
-        main.startSizeMultiplier = 17;
+        if (canEatMedium) main.startSizeMultiplier = 17;
         if (score > 35)
         {
             canEatLarge = true;
         }
         main = m_System.main;
-        main.startSizeMultiplier = 22;
+        if (canEatLarge) main.startSizeMultiplier = 22;
         if (score > 80)
         {
             canEatExtraLarge = true;
         }
         main = m_System.main;
-        main.startSizeMultiplier = 27;
+        if (canEatExtraLarge) main.startSizeMultiplier = 27;
         // The drag speed cap rises with growth. For example, 50 growths take it from 15 to 25.
         speed += 0.2f;
         GameManager.instance.ScoreAdded();

@@ -129,7 +129,12 @@ public class MatchTests : HostTest
         person.transform.position = Player.transform.position + new Vector3(1, 0, 0);
         Frames(1);
         Assert.False(person.activeInHierarchy);
-        Assert.Equal(3, Player.score);
+        Assert.Equal(2, Player.score);
+        var next = GameObject.Find("human2");
+        next.transform.position = person.transform.position;
+        Frames(1);
+        Assert.False(next.activeInHierarchy);
+        Assert.Equal(2, Player.score);
     }
 
     [Fact]
@@ -148,6 +153,7 @@ public class MatchTests : HostTest
         Assert.False(prop.activeInHierarchy);
         Assert.Equal(score + 1, rival.score);
         Assert.Equal(1.2f, rival.hole.localScale.x, 3);
+        Assert.Equal(1, rival.m_System.main.startSizeMultiplier);
     }
 
     [Fact]
@@ -188,6 +194,23 @@ public class MatchTests : HostTest
         Do("wait 130");
         Assert.Equal("Winner", Gm.statusText.text);
         Assert.All(rivals, r => Assert.False(r.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void ARivalAlreadyOutTiedWithLiveOnesDoesNotTakeTheirPlaceInTheNextRound()
+    {
+        Do("click GameManager StartGame", "wait 0.1");
+        foreach (var tag in new[] { "ExtraSmall", "Small", "Medium", "Large", "ExtraLarge" })
+            foreach (var prop in GameObject.FindGameObjectsWithTag(tag)) prop.SetActive(false);
+        Player.score = 1000;
+        Rival(2).score = Rival(6).score = Rival(7).score = 1;
+        Gm.ScoreAdded();
+        Do("wait 60");
+        Assert.False(Rival(3).gameObject.activeSelf);
+        Rival(7).score = 2;
+        Gm.ScoreAdded();
+        Do("wait 22");
+        Assert.Equal(2, Enumerable.Range(1, 7).Count(i => !Rival(i).gameObject.activeSelf));
     }
 
     [Fact]
