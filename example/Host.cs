@@ -118,7 +118,7 @@ public static class Host
         foreach (var a in GameObject.FindGameObjectsWithTag("Arrow"))
             s.AppendLine($"{a.name} at ({a.transform.position.x:0}, {a.transform.position.y:0}) angle {a.transform.eulerAngles.z:0}");
         foreach (var p in Object.FindObjectsOfType<playerSize>())
-            s.AppendLine($"score {p.score.asd}, eaten {blackHoleGameplay.eaten}, inc {onTriggerDestroy.inc}, hole {p.player.transform.localScale}, collider {p.coll.localScale}, "
+            s.AppendLine($"score {p.score.score}, eaten {blackHoleGameplay.eaten}, inc {onTriggerDestroy.inc}, hole {p.player.transform.localScale}, collider {p.coll.localScale}, "
                 + $"speed {p.GetComponent<ThirdPersonCharacter>().m_MoveSpeedMultiplier}, closest {p.close.closestDistance}\n"
                 + $"saved: high score {PlayerPrefs.GetFloat("highScore")}, unlock {PlayerPrefs.GetInt("unlock")}");
         foreach (var t in Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("(Clone)"))) s.AppendLine($"{t.name} at {t.position}");

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The black hole's trigger: destroys what falls in, adds inc points to asd and counts the object
+/// The black hole's trigger: destroys what falls in, adds inc points to score and counts the object
 /// as eaten.
 /// </summary>
 public class onTriggerDestroy : MonoBehaviour
@@ -9,11 +9,11 @@ public class onTriggerDestroy : MonoBehaviour
 		private void OnTriggerEnter (Collider other)
 		{
 				Destroy (other.gameObject);
-				this.asd += onTriggerDestroy.inc;
+				this.score += onTriggerDestroy.inc;
 				blackHoleGameplay.eaten++;
 		}
 
-		public int asd;
+		public int score;
 
 		// playerSize sets it from the size tier. No tier covers the first scores, so it starts at 1.
 		public static int inc = 1;

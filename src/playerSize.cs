@@ -22,7 +22,7 @@ public class playerSize : MonoBehaviour
 				if (!this.easy) {
 						// With minScore 1 and maxScore 10, this first tier covers scores between 1
 						// and 20, exclusive at both ends.
-						if (this.score.asd > this.minScore && this.score.asd < this.maxScore * 2f) {
+						if (this.score.score > this.minScore && this.score.score < this.maxScore * 2f) {
 								// Y stays at 1 in every tier, so the hole only widens and never
 								// gets taller.
 								this.player.transform.localScale = new Vector3 (5f, 1f, 5f);
@@ -36,43 +36,43 @@ public class playerSize : MonoBehaviour
 								// inc is static, so this value is shared by every onTriggerDestroy
 								// instance.
 								onTriggerDestroy.inc = 1;
-						} else if (this.score.asd > this.minScore * this.maxScore * 2f && this.score.asd < this.maxScore * 6f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 2f && this.score.score < this.maxScore * 6f) {
 								this.player.transform.localScale = new Vector3 (8f, 1f, 8f);
 								this.coll.localScale = new Vector3 (2f, 1f, 2f);
 								GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 2f;
 								this.close.closestDistance = 7f;
 								onTriggerDestroy.inc = 1;
-						} else if (this.score.asd > this.minScore * this.maxScore * 6f && this.score.asd < this.maxScore * 12f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 6f && this.score.score < this.maxScore * 12f) {
 								this.player.transform.localScale = new Vector3 (11f, 1f, 11f);
 								this.coll.localScale = new Vector3 (3f, 1f, 3f);
 								GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 2.5f;
 								this.close.closestDistance = 9f;
 								onTriggerDestroy.inc = 2;
-						} else if (this.score.asd > this.minScore * this.maxScore * 12f && this.score.asd < this.maxScore * 20f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 12f && this.score.score < this.maxScore * 20f) {
 								this.player.transform.localScale = new Vector3 (17f, 1f, 17f);
 								this.coll.localScale = new Vector3 (4f, 1f, 4f);
 								GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 3.3f;
 								this.close.closestDistance = 15f;
 								onTriggerDestroy.inc = 2;
-						} else if (this.score.asd > this.minScore * this.maxScore * 20f && this.score.asd < this.maxScore * 30f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 20f && this.score.score < this.maxScore * 30f) {
 								this.player.transform.localScale = new Vector3 (23f, 1f, 23f);
 								this.coll.localScale = new Vector3 (5f, 1f, 5f);
 								GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 3.5f;
 								this.close.closestDistance = 20f;
 								onTriggerDestroy.inc = 3;
-						} else if (this.score.asd > this.minScore * this.maxScore * 30f && this.score.asd < this.maxScore * 42f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 30f && this.score.score < this.maxScore * 42f) {
 								this.player.transform.localScale = new Vector3 (33f, 1f, 33f);
 								this.coll.localScale = new Vector3 (6f, 1f, 6f);
 								GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 3.8f;
 								this.close.closestDistance = 25f;
 								onTriggerDestroy.inc = 3;
-						} else if (this.score.asd > this.minScore * this.maxScore * 42f && this.score.asd < this.maxScore * 56f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 42f && this.score.score < this.maxScore * 56f) {
 								this.player.transform.localScale = new Vector3 (42f, 1f, 42f);
 								this.coll.localScale = new Vector3 (7f, 1f, 7f);
 								GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 4f;
 								this.close.closestDistance = 30f;
 								onTriggerDestroy.inc = 4;
-						} else if (this.score.asd > this.minScore * this.maxScore * 56f && this.score.asd < this.maxScore * 72f) {
+						} else if (this.score.score > this.minScore * this.maxScore * 56f && this.score.score < this.maxScore * 72f) {
 								// The top tier keeps the previous scale of 42. Only the collider,
 								// the camera distance and inc grow.
 								this.player.transform.localScale = new Vector3 (42f, 1f, 42f);
@@ -81,49 +81,49 @@ public class playerSize : MonoBehaviour
 								this.close.closestDistance = 40f;
 								onTriggerDestroy.inc = 5;
 						}
-				} else if (this.score.asd > -1 && this.score.asd < 10) {
+				} else if (this.score.score > -1 && this.score.score < 10) {
 						this.player.transform.localScale = new Vector3 (5f, 1f, 5f);
 						this.coll.localScale = new Vector3 (1f, 1f, 1f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 1.5f;
 						this.close.closestDistance = 7f;
 						onTriggerDestroy.inc = 1;
-				} else if (this.score.asd > 10 && this.score.asd < 20) {
+				} else if (this.score.score > 10 && this.score.score < 20) {
 						this.player.transform.localScale = new Vector3 (8f, 1f, 8f);
 						this.coll.localScale = new Vector3 (2f, 1f, 2f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 2f;
 						this.close.closestDistance = 7f;
 						onTriggerDestroy.inc = 1;
-				} else if (this.score.asd > 20 && this.score.asd < 40) {
+				} else if (this.score.score > 20 && this.score.score < 40) {
 						this.player.transform.localScale = new Vector3 (11f, 1f, 11f);
 						this.coll.localScale = new Vector3 (3f, 1f, 3f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 2.5f;
 						this.close.closestDistance = 9f;
 						onTriggerDestroy.inc = 2;
-				} else if (this.score.asd > 40 && this.score.asd < 70) {
+				} else if (this.score.score > 40 && this.score.score < 70) {
 						this.player.transform.localScale = new Vector3 (17f, 1f, 17f);
 						this.coll.localScale = new Vector3 (4f, 1f, 4f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 3.3f;
 						this.close.closestDistance = 15f;
 						onTriggerDestroy.inc = 2;
-				} else if (this.score.asd > 70 && this.score.asd < 110) {
+				} else if (this.score.score > 70 && this.score.score < 110) {
 						this.player.transform.localScale = new Vector3 (23f, 1f, 23f);
 						this.coll.localScale = new Vector3 (5f, 1f, 5f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 3.5f;
 						this.close.closestDistance = 20f;
 						onTriggerDestroy.inc = 3;
-				} else if (this.score.asd > 110 && this.score.asd < 160) {
+				} else if (this.score.score > 110 && this.score.score < 160) {
 						this.player.transform.localScale = new Vector3 (33f, 1f, 33f);
 						this.coll.localScale = new Vector3 (6f, 1f, 6f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 3.8f;
 						this.close.closestDistance = 25f;
 						onTriggerDestroy.inc = 3;
-				} else if (this.score.asd > 160 && this.score.asd < 220) {
+				} else if (this.score.score > 160 && this.score.score < 220) {
 						this.player.transform.localScale = new Vector3 (42f, 1f, 42f);
 						this.coll.localScale = new Vector3 (7f, 1f, 7f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 4f;
 						this.close.closestDistance = 30f;
 						onTriggerDestroy.inc = 4;
-				} else if (this.score.asd > 220 && this.score.asd < 290) {
+				} else if (this.score.score > 220 && this.score.score < 290) {
 						this.player.transform.localScale = new Vector3 (42f, 1f, 42f);
 						this.coll.localScale = new Vector3 (8f, 1f, 8f);
 						GameObject.Find ("ThirdPersonController").GetComponent<ThirdPersonCharacter> ().m_MoveSpeedMultiplier = 4f;

@@ -13,7 +13,7 @@ public class LevelTests : HostTest
     static string Tier(int score)
     {
         Size.transform.position = new Vector3(-100, 0, -100);
-        Size.score.asd = score;
+        Size.score.score = score;
         Frames(1);
         return FormattableString.Invariant($"{Size.player.transform.localScale.x} {Size.coll.localScale.x} {Size.GetComponent<ThirdPersonCharacter>().m_MoveSpeedMultiplier} {Size.close.closestDistance} {onTriggerDestroy.inc}");
     }
@@ -26,7 +26,7 @@ public class LevelTests : HostTest
         Do("click Main selectLevel 1", "click Main play", "wait 20.05");
         Assert.Null(GameObject.Find("Car1"));
         Assert.InRange(blackHoleGameplay.eaten, 1, 24);
-        Assert.Equal(blackHoleGameplay.eaten, Size.score.asd);
+        Assert.Equal(blackHoleGameplay.eaten, Size.score.score);
         Assert.True(Shown("GameOverImage") && !Shown("ControlPanel") && !Shown("GameOverPanel"));
         Assert.Equal((blackHoleGameplay.eaten * 7).ToString(), Text("GameOverText"));
         Assert.Equal(blackHoleGameplay.eaten * 7, PlayerPrefs.GetFloat("highScore"));
@@ -81,7 +81,7 @@ public class LevelTests : HostTest
         Assert.Equal("42 8 4 40 5", Tier(700));
         GameObject.Find("Car1").transform.position = Size.transform.position;
         Frames(1);
-        Assert.Equal(705, Size.score.asd);
+        Assert.Equal(705, Size.score.score);
     }
 
     [Fact]
