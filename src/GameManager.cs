@@ -58,7 +58,7 @@ public class GameManager : MonoBehaviour
     public string[] namesList;
     public string[] enemyNames;
     string spaceString = " ";
-    string hyphenString = " -" + " ";
+    string hyphenString = " - ";
     public static GameManager instance;
 
     private GameObject currentCrown;
@@ -81,8 +81,7 @@ public class GameManager : MonoBehaviour
 
         mainCamera = Camera.main;
 
-            string name = PlayerPrefs.GetString("PlayerName", "Guest123");
-            inputField.text = name;
+        inputField.text = PlayerPrefs.GetString("PlayerName", "Guest123");
 
         // Replay stores PlayAgain = 1 and reloads the scene. The flag is cleared here and the
         // match starts at once, skipping the main panel.

@@ -64,8 +64,7 @@ public class PlayerController : MonoBehaviour
         speed = 15;
 
 
-        string nam = PlayerPrefs.GetString("PlayerName", "Guest123");
-        nameText.text = nam;
+        nameText.text = PlayerPrefs.GetString("PlayerName", "Guest123");
 
     }
 

@@ -16,7 +16,7 @@ public class hitfx : MonoBehaviour
 	}
 	void OnCollisionEnter ()
 	{
-		GameObject o = Instantiate (explosion, transform.position, Quaternion.identity) as GameObject;
+		GameObject o = Instantiate (explosion, transform.position, Quaternion.identity);
 		// Only the spawned copy is destroyed, three seconds later; this object stays.
 		Destroy (o, 3.0f); // отслеживание столкновения
 	}

@@ -35,7 +35,7 @@ public class timer : MonoBehaviour
 								this.gameOverImage.SetActive (true);
 								// The score is eaten times 7, so 12 eaten gives 84.
 								if (blackHoleGameplay.eaten * 7 > PlayerPrefs.GetFloat ("highScore")) {
-										PlayerPrefs.SetFloat ("highScore", (float)(blackHoleGameplay.eaten * 7));
+										PlayerPrefs.SetFloat ("highScore", blackHoleGameplay.eaten * 7);
 								}
 								this.gameOverText.text = (blackHoleGameplay.eaten * 7).ToString ();
 						}
